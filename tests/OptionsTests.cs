@@ -101,10 +101,6 @@ public class OptionsTests
 		Assert.Equal(OptionsManager.PreprocessVolume(0.5f), Level("MusicVolume"));
 		Assert.Equal(OptionsManager.PreprocessVolume(0.4f), Level("SFXVolume"));
 
-		OptionsManager.SoundEnabled = false;
-		Assert.Equal(-80f, Level("MusicVolume"));
-		Assert.Equal(-80f, Level("SFXVolume"));
-
 		OptionsManager.Tutorial = true;
 		OptionsManager.isTestMode = true;
 		Assert.False(OptionsManager.Tutorial);
@@ -118,6 +114,19 @@ public class OptionsTests
 		OptionsManager.DisplayNumber = 2;
 		OptionsManager.SaveOptions();
 		Assert.Contains("DisplayNumber=2", File.ReadAllLines(Path.Combine(Application.persistentDataPath, "profile.txt")));
+	}
+
+	[Fact]
+	public void SoundEnabled_SilencesTheMixersAndBringsTheVolumesBack()
+	{
+		OptionsManager.MusicVolume = 70;
+		OptionsManager.SFXVolume = 40;
+		OptionsManager.SoundEnabled = false;
+		Assert.Equal(-80f, Level("MusicVolume"));
+		Assert.Equal(-80f, Level("SFXVolume"));
+		OptionsManager.SoundEnabled = true;
+		Assert.Equal(OptionsManager.PreprocessVolume(0.7f), Level("MusicVolume"));
+		Assert.Equal(OptionsManager.PreprocessVolume(0.4f), Level("SFXVolume"));
 	}
 
 	[Fact]

@@ -54,11 +54,16 @@ public static class OptionsManager
 	{
 		get { return UserProfileManager.GetStorageBool("sound_enabled", true); }
 		set { UserProfileManager.storage["sound_enabled"] = value;
-			// Disabling forces both mixer groups to -80 dB, but enabling restores nothing here;
-			// the volume setters must be re-run to bring levels back.
+			// Disabling forces both mixer groups to -80 dB; enabling re-runs the volume setters to
+			// bring the stored levels back.
 			if (!value){
 				SoundManager.GetInstance().musicMixer.audioMixer.SetFloat("MusicVolume", -80);
 				SoundManager.GetInstance().sfxMixer.audioMixer.SetFloat("SFXVolume", -80);
+			}
+			else
+			{
+				MusicVolume = MusicVolume;
+				SFXVolume = SFXVolume;
 			}
 		}
 	}
