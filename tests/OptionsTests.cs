@@ -57,7 +57,7 @@ public class OptionsTests
 		Assert.Equal(OptionsManager.PreprocessVolume(0.5f), Level("MusicVolume"));
 		Assert.Null(Cursor.texture);
 		Assert.False(Screen.fullScreen);
-		Assert.Equal(1280, Screen.width);
+		Assert.Equal(1600, Screen.width);
 	}
 
 	private static string Start(params string[] args)
@@ -136,7 +136,7 @@ public class OptionsTests
 		Action<bool> onChange = raised.Add;
 		OptionsManager.FullscreenChanged += onChange;
 		OptionsManager.Fullscreen = false;
-		Assert.Equal(new[] { 1280, 720 }, new[] { Screen.width, Screen.height });
+		Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
 		Assert.False(Screen.fullScreen);
 
 		Display.displays = new[] { new Display(1024, 600) };
