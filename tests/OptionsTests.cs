@@ -22,6 +22,7 @@ public class OptionsTests
 	// A scene with the sound manager, one 1920x1080 display and an empty profile.
 	public OptionsTests()
 	{
+		// The stored profile is loaded once, here, so that the clear leaves the profile empty.
 		UserProfileManager.GetInstance();
 		UserProfileManager.storage.Clear();
 		OptionsManager.isTestMode = false;
