@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 
 using UnityEngine;
 using UnityEngine.Audio;
@@ -49,7 +48,7 @@ public static class Program
 		GameObject walker = new GameObject("Walker");
 		walker.AddComponent<Mover>();
 		Path path = pathData.SearchPathAdvanced(walker, house);
-		Console.WriteLine("Route: {0}, length {1:0.00}", string.Join(" ", path.walkPoints.Select(p => p.ToString())), path.GetLength());
+		Console.WriteLine("Route: {0}, length {1:0.00}", string.Join(" ", path.walkPoints), path.GetLength());
 
 		MapEntity chest = new GameObject("Chest").AddComponent<MapEntity>();
 		chest.hintType = eHintType.MEDIUM;

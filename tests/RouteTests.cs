@@ -48,7 +48,7 @@ public class RouteTests
 
 	private static string Walk(Path path)
 	{
-		return string.Join(" ", path.walkPoints.Select(point => point.ToString()));
+		return string.Join(" ", path.walkPoints);
 	}
 
 	[Fact]
