@@ -154,6 +154,7 @@ public class OptionsTests
 	{
 		Assert.Equal("1920x1080", OptionsManager.Resolution);
 		OptionsManager.Resolution = "800x600";
+		Assert.Equal(new[] { 800, 600 }, new[] { Screen.width, Screen.height });
 		Assert.Throws<FormatException>(() => OptionsManager.Resolution = "large");
 		Assert.Equal("800x600", OptionsManager.Resolution);
 	}

@@ -158,10 +158,11 @@ public static class OptionsManager
 		set
 		{
 			// The value must be "WIDTHxHEIGHT"; int.Parse throws on any other shape before
-			// anything is stored, so a bad string never reaches the profile.
+			// anything is applied or stored, so a bad string never reaches the profile.
 			string[] args = value.Split('x');
 			int resWidth = int.Parse(args[0]);
 			int resHeight = int.Parse(args[1]);
+			Screen.SetResolution(resWidth, resHeight, Screen.fullScreen);
 			UserProfileManager.storage["Resolution"] = value;
 		}
 	}
