@@ -108,7 +108,10 @@ public class PathData : MonoBehaviour
 				for (int i = 0; i < 4; i++)
 				{
 					if (to.HaveEntryPoint(i))
+					{
 						entrycount++;
+						entryIndex = i;
+					}
 				}
 				if (entrycount > 1)
 				{

@@ -104,6 +104,7 @@ public class RouteTests
 		PathData pathData = graph.AddComponent<PathData>();
 		GameObject house = Place("House", 9, 0);
 		Place("EntryPoint0", 8, 1, house.transform);
+		Assert.Equal("(0, 0, 0) (2, 3, 0) (8, 1, 0)", Walk(pathData.SearchPathAdvanced(Place("Walker", 0, 0), house, -1)));
 		Place("EntryPoint1", 6, 2, house.transform);
 		Assert.Equal("(0, 0, 0) (2, 3, 0) (6, 2, 0)", Walk(pathData.SearchPathAdvanced(Place("Walker", 0, 0), house, -1)));
 	}
