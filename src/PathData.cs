@@ -6,7 +6,6 @@ using Game.Services;
 using Game.UI.Controllers;
 using System.Linq;
 using Game;
-using System.Runtime.Remoting.Messaging;
 
 /// <summary>
 /// Waypoint graph made of child PathPoints; a point's Index is its position in innerPoints, which
