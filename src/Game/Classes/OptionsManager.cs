@@ -365,8 +365,8 @@ public static class OptionsManager
 	/// </summary>
 	public static float PreprocessVolume(float volume)
 	{
-		int mighty_number = 90;
-		return -80 + volume * mighty_number;
+		int decibelRange = 90;
+		return -80 + volume * decibelRange;
 	}
 	#endregion
 }
