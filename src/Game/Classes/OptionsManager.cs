@@ -109,12 +109,7 @@ public static class OptionsManager
 	[FullscreenOption("_OPTIONS_C_VIDEO", "_OPTION_FULLSCREEN")]
 	public static bool Fullscreen
 	{
-		get
-		{
-			bool defValue = true;
-			bool value = UserProfileManager.GetStorageBool("Fullscreen", defValue);
-			return value;
-		}
+		get { return UserProfileManager.GetStorageBool("Fullscreen", true); }
 		set
 		{
 			// auto adjust window size
@@ -187,7 +182,7 @@ public static class OptionsManager
 		if (ConfigDatabase.instance == null)
 			ConfigDatabase.GetProjectInstance();
 
-		var userProfileManager = UserProfileManager.GetInstance();
+		UserProfileManager.GetInstance();
 
 		// The marker separates a profile that has been initialised from a fresh one; fresh
 		// profiles get defaults.
@@ -198,9 +193,8 @@ public static class OptionsManager
 			MusicVolume = MusicVolume;
 			CommonVolume = CommonVolume;
 			SFXVolume = SFXVolume;
-			Resolution res = Screen.currentResolution;
 			// The stored resolution is always replaced by the current desktop resolution on load.
-			Resolution = res.width + "x" + Screen.currentResolution.height;
+			Resolution = Screen.currentResolution.width + "x" + Screen.currentResolution.height;
 			Fullscreen = Fullscreen;
 			DisplayNumber = DisplayNumber;
 			Tutorial = Tutorial;
