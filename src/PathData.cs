@@ -102,7 +102,7 @@ public class PathData : MonoBehaviour
 		{
 			if(entryIndex < 0)
 			{
-				// если точка не задана и из точки стоим€ можно двигатьс€ в несколько направлений - выбираем ближайшее
+				// если точка не задана и из точки стоимя можно двигаться в несколько направлений - выбираем ближайшее
 				int entrycount = 0;
 				for (int i = 0; i < 4; i++)
 				{
@@ -279,14 +279,14 @@ public class PathData : MonoBehaviour
 					minIdx = j;
 				}
 			}
-			// если не нашли, время остановитьс€
+			// если не нашли, время остановиться
 			if (minIdx == -1)
 				break;
 
 			// помечаем эту вершину как посещенную
 			visited[minIdx] = true;
 
-			// дл€ всех смежных с ней вершин
+			// для всех смежных с ней вершин
 			for (int i = 0; i < innerPoints[minIdx].links.Length; i++)
 			{
 				var otherPoint = innerPoints[minIdx].links[i];
